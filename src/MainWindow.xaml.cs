@@ -413,8 +413,9 @@ namespace HermetiCalendar {
             
             // Convert from Julian Days to Islamic Days
             int islDat = julday - 1948440 + 10632;
-            // n counts whole 10631-day blocks. Each block adds 30 to the year at the end.
-            int n = intPart((islDat - 1) / 10631);
+            // n counts whole 10631-day blocks, rounding down for dates before the Hijra as well.
+            // Each block adds 30 to the year at the end.
+            int n = (int)Math.Floor((islDat - 1) / 10631.0);
             islDat = islDat - 10631 * n + 354;
             // j is the year within the current block. For 1 January 2000, islDat here is 3803 and
             // j becomes 10.
