@@ -60,9 +60,12 @@ namespace HermetiCalendar {
             if(tbYear == null || tbDay == null || cbMonth == null)
                 return;
             
-            int uYear = Int32.Parse(tbYear.Text);
+            // An empty box, a lone '-' or a decimal is no whole number. The labels then stay as
+            // they are, until the box holds one.
+            int uYear, uDay;
+            if (!Int32.TryParse(tbYear.Text, out uYear) || !Int32.TryParse(tbDay.Text, out uDay))
+                return;
             int uMonth = cbMonth.SelectedIndex + 1;
-            int uDay = Int32.Parse(tbDay.Text);
             // check dates (daysInMonth/datenpruefung)
             int ldMonths = 31;  
 
@@ -150,6 +153,24 @@ namespace HermetiCalendar {
                             julDateDay += 30;
                         else
                             julDateDay += 31;
+                    }
+                }
+                // A negative shift, as in century 1 and earlier, can pass the month's end. Then the
+                // month's length is carried into the next month, so 31 January 100 becomes 2 February.
+                while (true) {
+                    int julLength = 31;
+                    int julodd = julDateMonth % 2;
+                    if (julDateMonth == 2)
+                        julLength = (julDateYear % 4 == 0) ? 29 : 28;
+                    else if ((julDateMonth <= 7 && julodd == 0) || (julDateMonth > 8 && julodd != 0))
+                        julLength = 30;
+                    if (julDateDay <= julLength)
+                        break;
+                    julDateDay -= julLength;
+                    julDateMonth++;
+                    if (julDateMonth == 13) {
+                        julDateYear++;
+                        julDateMonth = 1;
                     }
                 }
                 // Global Julian Date (globales Julianisches Datum)
