@@ -413,8 +413,7 @@ namespace HermetiCalendar {
                     }
                     break;
             }
-            string astrDat = astroDay + ". Tag im Zeichen " + astroMonth + " im " + ariesYear + ". Jahr des Aries";
-            return astrDat;
+            return astroDay + ". Tag im Zeichen " + astroMonth + " im " + ariesYear + ". Jahr des Aries";
         }
 
         // Format Islamic Date (formatiert Lesbare Muslimische Tagesangabe)
@@ -448,8 +447,7 @@ namespace HermetiCalendar {
             uDay = islDat - (intPart((709 * uMonth) / 24));
             uYear = 30 * n + j - 30;	
             // uMonth is 1-based here, so it is shifted to index the 0-based name table.
-            string islDate = uDay + ". Tag im "+  getIslamMonthNames(uMonth - 1) + uYear;
-            return islDate;
+            return uDay + ". Tag im "+  getIslamMonthNames(uMonth - 1) + uYear;
         }
 
         //converts int month to string
